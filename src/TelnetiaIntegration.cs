@@ -20,7 +20,7 @@ namespace CyriRio
         public void oDataTransfer_OnDataTransfer(object sender, Models.DataTransferEventArgs e)
         {
 
-            oDataTransfer.Transfer(e.data);
+            ExportAndCartModel = e.data;
         }
 
         /// <summary>
