@@ -35,9 +35,7 @@ namespace Microsoft.Web.WebView2.Core
 
         public void Navigate(string uri)
         {
-            if (!Uri.TryCreate(uri, UriKind.Absolute, out Uri url))
-                throw new ArgumentException("Not an absolute URI: " + uri, nameof(uri));
-            Load(url);
+            Load(new Uri(uri));
         }
 
         async void Load(Uri url)
