@@ -29,7 +29,7 @@ namespace CyriRio
         public void ShowCatalog(string logInUrl = "")
         {
             _webForm.StartTELNETIA(logInUrl, oDataTransfer);
-            System.Threading.Tasks.Task.Delay(1000);
+            System.Threading.Tasks.Task.Delay(1000).Wait();
             _webForm.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             _webForm.Show();
             _webForm.BringToFront();
