@@ -7,7 +7,7 @@ namespace CyriRio
     public class TelnetiaIntegration
     {
         public CyriRio.Models.TELNETIADataTransfer oDataTransfer;
-        public Views.WebForm _webForm = new Views.WebForm();
+        public Views.WebForm _webForm;
         Models.TELNETIAExportAndCartModel ExportAndCartModel = null;
         public TelnetiaIntegration()
         {
