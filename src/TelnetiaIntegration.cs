@@ -14,7 +14,7 @@ namespace CyriRio
             oDataTransfer = new Models.TELNETIADataTransfer();
             // The handler is attached here, so the transfer object always has at least one
             // subscriber when it is raised.
-            oDataTransfer.OnDataTransfer += new Models.DataTransfer(oDataTransfer_OnDataTransfer);
+            oDataTransfer.OnDataTransfer += oDataTransfer_OnDataTransfer;
             _webForm = new Views.WebForm();
         }
         public void oDataTransfer_OnDataTransfer(object sender, Models.DataTransferEventArgs e)
