@@ -130,14 +130,14 @@ namespace CyriRio.Models
         /// </summary>
         public async override Task<CartHeaderForm> GetCartHeaderForm(int cartEnum)
         {
-            CartHeaderForm cartForm = new CartHeaderForm();
+            CartHeaderForm cartHeaderForm = new CartHeaderForm();
             
             string headerValue = (await webView.CoreWebView2.ExecuteScriptAsync($"document.getElementsByName('frmorhdr_{cartEnum}')[0].ordhdr.value")).Replace("\"", "");
-            cartForm.Values.Add(headerValue);
+            cartHeaderForm.Values.Add(headerValue);
 
             string header_c = (await webView.CoreWebView2.ExecuteScriptAsync($"document.getElementsByName('frmorhdr_{cartEnum}')[0].ordhdr_c.value")).Replace("\"", "");
-            cartForm.Values.Add(header_c);
-            return cartForm;
+            cartHeaderForm.Values.Add(header_c);
+            return cartHeaderForm;
         }
 
     }
@@ -222,11 +222,11 @@ namespace CyriRio.Models
         /// </summary>
         public async override Task<CartHeaderForm> GetCartHeaderForm(int cartEnum)
         {
-            CartHeaderForm cartForm = new CartHeaderForm();
+            CartHeaderForm cartHeaderForm = new CartHeaderForm();
 
             string headerValue = (await webView.CoreWebView2.ExecuteScriptAsync($"document.getElementsByName('frmcarthd_{cartEnum}')[0].carthdr.value")).Replace("\"", "");
-            cartForm.Values.Add(headerValue);
-            return cartForm;
+            cartHeaderForm.Values.Add(headerValue);
+            return cartHeaderForm;
         }
     }
 
